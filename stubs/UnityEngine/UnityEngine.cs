@@ -227,9 +227,10 @@ public static class Engine
 		float bottom = t.position.y - c.size.y / 2;
 		body.velocity.y -= 9.81f * Time.deltaTime;
 		t.position += new Vector3(body.velocity.x, body.velocity.y, 0) * Time.deltaTime;
+		if (body.velocity.y > 0) return;
 		foreach (var o in All<Collider2D>()) {
 			float top = o.transform.position.y + o.size.y / 2;
-			if (o != c && o.enabled && !o.isTrigger && body.velocity.y <= 0 && bottom >= top - skin && Overlap(c, o)) {
+			if (o != c && o.enabled && !o.isTrigger && bottom >= top - skin && Overlap(c, o)) {
 				t.position = t.position with { y = top + c.size.y / 2 };
 				body.velocity.y = 0;
 			}
