@@ -86,9 +86,8 @@ public class PlayerController : MonoBehaviour
     }
 
     private void OnCollisionEnter2D(Collision2D col) {
-    	// Touching any non-floor object sets grounded false, even if the player is still on the
-    	// floor.
-    	grounded = col.transform.tag == "floor";
+    	if (col.transform.tag == "floor")
+    		grounded = true;
     }
 
     private void OnCollisionExit2D(Collision2D col) {

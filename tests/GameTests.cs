@@ -67,7 +67,7 @@ public class GameTests : Room
 		Assert.True(pc.grounded);
 		new GameObject("Box").AddComponent<Collider2D>().transform.position = pc.transform.position;
 		Run(0, 0.1f);
-		Assert.False(pc.grounded);
+		Assert.True(pc.grounded);
 	}
 
 	[Fact]
