@@ -53,9 +53,9 @@ public class LevelManager : MonoBehaviour
     	// shown, so with previous starting at 0, text[0] is never shown.
     	if (num == previous + 1) {
     		foreach (GameObject i in text) {
-    			(i.GetComponent(typeof(Text)) as Text).enabled = false;
+    			i.GetComponent<Text>().enabled = false;
     		}
-    		(text[num].GetComponent(typeof(Text)) as Text).enabled = true;
+    		text[num].GetComponent<Text>().enabled = true;
     		previous = num;
     		return true;
     	}
@@ -64,7 +64,7 @@ public class LevelManager : MonoBehaviour
 
     IEnumerator BillyCam() {
     	foreach (GameObject g in text) {
-    		(g.GetComponent(typeof(Text)) as Text).enabled = false;
+    		g.GetComponent<Text>().enabled = false;
     	}
     	camera.GetComponent<CameraFollow>().enabled = false;
 

@@ -80,8 +80,7 @@ public class GameObject
 		return c;
 	}
 
-	public Component GetComponent(Type type) => components.Find(type.IsInstanceOfType);
-	public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
+	public T GetComponent<T>() where T : Component => (T)components.Find(c => c is T);
 	public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(g => g.tag == tag).ToArray();
 }
 
